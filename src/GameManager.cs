@@ -43,22 +43,24 @@ public class GameManager : Singleton<GameManager> {
 	private int restartTimer;
 
 	private RoomManager roomManager;
+	private Inventory inventory;
 
 	private NoteData m_noteData;
 
 	private Transform playerRespawnPoint;
 
 	/// <summary>
-	/// RoomManager is created here because OnEnable subscribes its ChangeRooms method, and Awake
-	/// runs before OnEnable.
+	/// RoomManager and Inventory are created here because OnEnable subscribes them, and Awake runs
+	/// before OnEnable.
 	/// </summary>
 	private void Awake() {
 		roomManager = new RoomManager();
+		inventory = new Inventory();
 	}
 
 	private void OnEnable() {
 		EventManager.AddListener(EVENT.CREATE_PLAYER, OnCreatePlayer);
-		EventManager.AddListener<GAME_STATE>(EVENT.CHANGE_GAMESTATE, OnSetGameState);
+		EventManager.AddListener<GAME_STATE>(EVENT.CHANGE_GAME_STATE, OnSetGameState);
 
 		EventManager.AddListener<GameObject>(EVENT.PLAYER_LOOK_TARGET, OnPlayerLookTarget);
 		EventManager.AddListener<Vector3>(EVENT.PLAYER_LOOK_VECTOR, OnPlayerLookVector);
@@ -72,11 +74,12 @@ public class GameManager : Singleton<GameManager> {
 		EventManager.AddListener<GameObject>(EVENT.TOGGLE_EVENT_OBJECTS, OnToggleEventObjects);
 
 		roomManager.OnEnable();
+		inventory.OnEnable();
 	}
 
 	private void OnDisable() {
 		EventManager.RemoveListener(EVENT.CREATE_PLAYER, OnCreatePlayer);
-		EventManager.RemoveListener<GAME_STATE>(EVENT.CHANGE_GAMESTATE, OnSetGameState);
+		EventManager.RemoveListener<GAME_STATE>(EVENT.CHANGE_GAME_STATE, OnSetGameState);
 
 		EventManager.RemoveListener<GameObject>(EVENT.PLAYER_LOOK_TARGET, OnPlayerLookTarget);
 		EventManager.RemoveListener<Vector3>(EVENT.PLAYER_LOOK_VECTOR, OnPlayerLookVector);
@@ -90,6 +93,7 @@ public class GameManager : Singleton<GameManager> {
 		EventManager.RemoveListener<GameObject>(EVENT.TOGGLE_EVENT_OBJECTS, OnToggleEventObjects);
 
 		roomManager.OnDisable();
+		inventory.OnDisable();
 	}
 
 	void Start() {
