@@ -195,6 +195,9 @@ public class Door : InteractableObject
 
 	private void OnBangDoor(GameObject door, float force = 0)
 	{
+		// Only the door named by the event swings, as if pushed with that force.
+		if (door == gameObject)
+			angularVelocity = Vector3.up * force;
 	}
 
 	public void ToggleLockState()

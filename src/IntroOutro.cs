@@ -94,6 +94,8 @@ public class IntroOutro : MonoBehaviour
 			}
 		}
 		
+		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, removeRoomNames, addRoomNames);
+		
 		EventManager.TriggerEvent(EVENT.CLOSE_UI);
 		EventManager.TriggerEvent(EVENT.OPEN_UI, "MainMenu");
 		EventManager.TriggerEvent(EVENT.CHANGE_GAME_STATE, GameManager.Instance.GameState = GAME_STATE.IN_MENU);
