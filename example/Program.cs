@@ -31,20 +31,12 @@ public static class Program {
 
 		string line;
 		while((line = Console.ReadLine()) != null) {
-			var keys = new List<KeyCode>();
-			foreach(string word in line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-				GAME_STATE state;
-				KeyCode key;
-				if(Enum.TryParse(word, out state) && Enum.IsDefined(typeof(GAME_STATE), word))
-					EventManager.TriggerEvent(EVENT.CHANGE_GAME_STATE, state);
-				else if(typeof(IntroOutro).GetMethod(word, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) != null)
-					introOutro.SendMessage(word);
-				else if(Enum.TryParse(word, out key) && Enum.IsDefined(typeof(KeyCode), word))
-					keys.Add(key);
-				else
-					Console.WriteLine("unknown word: " + word);
+			// As Unity's console does, an exception in the game's code is reported and play goes on.
+			try {
+				Host.Step(ReadFrame(line, introOutro));
+			} catch(Exception e) {
+				Console.WriteLine("error: " + e.Message);
 			}
-			Host.Step(keys.ToArray());
 
 			string audio = string.Join(", ", audioManager.audioInstances.Select(kvp => {
 				float volume;
@@ -54,5 +46,23 @@ public static class Program {
 			Console.WriteLine("{0} timeScale {1} UI {2} audio [{3}]", gameManager.GameState, Time.timeScale, panel, audio);
 		}
 		Host.Quit();
+	}
+
+	// Sends the states and calls the methods that the line names, and gives the keys it holds.
+	private static KeyCode[] ReadFrame(string line, GameObject introOutro) {
+		var keys = new List<KeyCode>();
+		foreach(string word in line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+			GAME_STATE state;
+			KeyCode key;
+			if(Enum.TryParse(word, out state) && Enum.IsDefined(typeof(GAME_STATE), word))
+				EventManager.TriggerEvent(EVENT.CHANGE_GAME_STATE, state);
+			else if(typeof(IntroOutro).GetMethod(word, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) != null)
+				introOutro.SendMessage(word);
+			else if(Enum.TryParse(word, out key) && Enum.IsDefined(typeof(KeyCode), word))
+				keys.Add(key);
+			else
+				Console.WriteLine("unknown word: " + word);
+		}
+		return keys.ToArray();
 	}
 }
