@@ -23,43 +23,43 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-	public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+	public enum STOP_MODE { ALLOWFADEOUT }
 
-	public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+	public enum PLAYBACK_STATE { PLAYING, STOPPED }
 
 	// A handle: its copies share one state. A default handle is invalid.
 	public struct EventInstance
 	{
 		private readonly State state;
 
-		internal EventInstance(bool valid) { state = valid ? new State() : null; }
+		internal EventInstance(string path) { state = new State(); }
 
 		public RESULT start() { return Change(s => s.playbackState = PLAYBACK_STATE.PLAYING); }
 		// Stops at once: with no sound there is nothing to fade out.
 		public RESULT stop(STOP_MODE mode) { return Change(s => s.playbackState = PLAYBACK_STATE.STOPPED); }
 		// Nothing to free and no position to use: no sound is played.
-		public RESULT release() { return Change(s => { }); }
+		public RESULT release() { return Result; }
 		public RESULT setVolume(float volume) { return Change(s => s.volume = volume); }
 		public RESULT setTimelinePosition(int position) { return Change(s => s.timelinePosition = position); }
 		public RESULT setParameterValue(string name, float value) { return Change(s => s.parameters[name] = value); }
-		public RESULT set3DAttributes(ATTRIBUTES_3D attributes) { return Change(s => { }); }
+		public RESULT set3DAttributes(ATTRIBUTES_3D attributes) { return Result; }
 
 		public RESULT getVolume(out float volume)
 		{
 			volume = state != null ? state.volume : 0f;
-			return Change(s => { });
+			return Result;
 		}
 
 		public RESULT getPlaybackState(out PLAYBACK_STATE playbackState)
 		{
 			playbackState = state != null ? state.playbackState : PLAYBACK_STATE.STOPPED;
-			return Change(s => { });
+			return Result;
 		}
 
 		public RESULT getTimelinePosition(out int position)
 		{
 			position = state != null ? state.timelinePosition : 0;
-			return Change(s => { });
+			return Result;
 		}
 
 		public RESULT getParameterByName(string name, out float value)
@@ -68,12 +68,13 @@ namespace FMOD.Studio
 			return state != null && state.parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
 
+		private RESULT Result { get { return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE; } }
+
 		private RESULT Change(Action<State> change)
 		{
-			if (state == null)
-				return RESULT.ERR_INVALID_HANDLE;
-			change(state);
-			return RESULT.OK;
+			if (state != null)
+				change(state);
+			return Result;
 		}
 
 		private class State
@@ -93,7 +94,7 @@ namespace FMODUnity
 
 	public static class RuntimeManager
 	{
-		public static FMOD.Studio.EventInstance CreateInstance(string path) { return new FMOD.Studio.EventInstance(true); }
+		public static FMOD.Studio.EventInstance CreateInstance(string path) { return new FMOD.Studio.EventInstance(path); }
 	}
 
 	public static class RuntimeUtils

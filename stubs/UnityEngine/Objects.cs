@@ -36,10 +36,10 @@ namespace UnityEngine
 			return GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 		}
 
-		// Copies the name and tag only: the one original here is the blank placeholder of missing art.
+		// Copies the name only: the one original here is the blank placeholder of missing art.
 		public static GameObject Instantiate(GameObject original)
 		{
-			return new GameObject(original.name + "(Clone)") { tag = original.tag };
+			return new GameObject(original.name + "(Clone)");
 		}
 	}
 
@@ -79,7 +79,7 @@ namespace UnityEngine
 			T component = (T)Activator.CreateInstance(typeof(T), true);
 			component.gameObject = this;
 			components.Add(component);
-			Serializer.Fill(component, 0);
+			Serializer.Fill(component);
 			MonoBehaviour script = component as MonoBehaviour;
 			if (script != null && activeInHierarchy)
 				script.Live(true);
@@ -138,7 +138,7 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
@@ -195,19 +195,16 @@ namespace UnityEngine
 		public Vector3 position;
 		public Quaternion localRotation = Quaternion.identity;
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+		public Transform parent { get { return parentTransform; } }
 		public int childCount { get { return children.Count; } }
 
 		public void SetParent(Transform newParent)
 		{
-			bool wasActive = gameObject.activeInHierarchy;
 			if (parentTransform != null)
 				parentTransform.children.Remove(this);
 			parentTransform = newParent;
 			if (newParent != null)
 				newParent.children.Add(this);
-			if (wasActive != gameObject.activeInHierarchy)
-				gameObject.Propagate(!wasActive);
 		}
 
 		public Transform GetChild(int index) { return children[index]; }
@@ -237,9 +234,9 @@ namespace UnityEngine
 	// null [Serializable] plain class gets a new instance.
 	internal static class Serializer
 	{
-		internal static void Fill(object target, int depth)
+		internal static void Fill(object target)
 		{
-			for (Type type = target.GetType(); type != null && depth < 8; type = type.BaseType)
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -251,11 +248,7 @@ namespace UnityEngine
 					else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
 						field.SetValue(target, Activator.CreateInstance(fieldType));
 					else if (fieldType.IsClass && !fieldType.IsGenericType && fieldType.IsSerializable && !typeof(Object).IsAssignableFrom(fieldType) && fieldType != typeof(string))
-					{
-						object value = Activator.CreateInstance(fieldType, true);
-						Fill(value, depth + 1);
-						field.SetValue(target, value);
-					}
+						field.SetValue(target, Activator.CreateInstance(fieldType, true));
 				}
 			}
 		}
