@@ -52,13 +52,13 @@ public class AudioManager : Singleton<AudioManager> {
 			eventInstance = RuntimeManager.CreateInstance(eventPath);
 		
 			// The key is the text after the last slash, so "event:/Ambience/INTRO" is stored as
-			// "INTRO". Two paths with the same last segment collide, and Dictionary.Add throws if
-			// that name is already held.
+			// "INTRO". Two paths with the same last segment collide, and the later instance takes
+			// the place of the one held under that name.
 			int lastSlashIndex = eventPath.LastIndexOf("/");
 			string eventName = eventPath.Substring(lastSlashIndex + 1);
 
 			if(!isOneShot)
-				audioInstances.Add(eventName, eventInstance);
+				audioInstances[eventName] = eventInstance;
 			
 			eventInstance.start();
 
@@ -78,7 +78,7 @@ public class AudioManager : Singleton<AudioManager> {
 			string eventName = eventPath.Substring(lastSlashIndex + 1);
 
 			if(!isOneShot)
-				audioInstances.Add(eventName, eventInstance);
+				audioInstances[eventName] = eventInstance;
 			
 			eventInstance.start();
 

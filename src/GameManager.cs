@@ -269,10 +269,9 @@ public class GameManager : Singleton<GameManager> {
 			if(currentPlayerLookTarget != null) {
 				InteractableObject interactableObject = currentPlayerLookTarget.GetComponent<InteractableObject>();
 
-				// Assumes the target has a grandparent transform; a door's collider child is
-				// mapped up to its Door component. Doors are marked as interacting but skipped
-				// here.
-				if(currentPlayerLookTarget.transform.parent.parent.GetComponent<Door>()) {
+				// A door's collider child, two levels under it, is mapped up to its Door
+				// component. Doors are marked as interacting but skipped here.
+				if(currentPlayerLookTarget.transform.parent != null && currentPlayerLookTarget.transform.parent.parent != null && currentPlayerLookTarget.transform.parent.parent.GetComponent<Door>()) {
 					interactableObject = currentPlayerLookTarget.transform.parent.parent.GetComponent<Door>();
 				}
 

@@ -109,10 +109,12 @@ public class InteractableObject : MonoBehaviour
 			return;
 		
 		// Order matters: these helpers read IsUsed, which is set to true only at the end of this
-		// method.
-		ToggleLights();
+		// method. A custom-event listener toggles its lights and door locks in OnToggleGameObjects.
+		if (!ListenCustomEvent)
+			ToggleLights();
 		OnToggleGameObjects();
-		ToggleDoorLockState();
+		if (!ListenCustomEvent)
+			ToggleDoorLockState();
 		// ChangeLayout does not check IsUsed, so the layout request is sent on every interaction.
 		ChangeLayout();
 

@@ -26,9 +26,8 @@ public class IntroOutro : MonoBehaviour
 			}
 		}
 		
-		// The lists are passed as removal first, then addition, the reverse of the order
-		// InteractableObject uses for the same event, so "Intro" sits in the second argument.
-		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, removeRoomNames, addRoomNames);
+		// The lists are passed as addition first, then removal, as InteractableObject does.
+		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, addRoomNames, removeRoomNames);
 		
 		EventManager.TriggerEvent(EVENT.CLOSE_UI);
 		EventManager.TriggerEvent(EVENT.OPEN_UI, "HUD");
@@ -77,7 +76,7 @@ public class IntroOutro : MonoBehaviour
 
 	public void GoToMainMenu()
 	{
-		// Only "Outro" is added, in the second argument as in SetNewGameActive.
+		// Only "Outro" is added, in the first argument as in SetNewGameActive.
 		List<string> removeRoomNames = new List<string>();
 		List<string> addRoomNames = new List<string>();
 		
@@ -94,7 +93,7 @@ public class IntroOutro : MonoBehaviour
 			}
 		}
 		
-		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, removeRoomNames, addRoomNames);
+		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, addRoomNames, removeRoomNames);
 		
 		EventManager.TriggerEvent(EVENT.CLOSE_UI);
 		EventManager.TriggerEvent(EVENT.OPEN_UI, "MainMenu");

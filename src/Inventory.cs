@@ -23,12 +23,11 @@ public class Inventory
 
     private void OnRemoveFromInventory(int keyID)
     {
-        for (int i = 0; i < keyIDs.Count; i++)
+        // Walks backwards, so removing an element moves none that are still to be checked.
+        for (int i = keyIDs.Count - 1; i >= 0; i--)
         {
             if (keyIDs[i] == keyID)
             {
-                // Removing while indexing forward skips the next element, so two adjacent copies
-                // of the same ID leave one behind.
                 keyIDs.RemoveAt(i);
             }
         }

@@ -90,6 +90,10 @@ public class GameTests : IDisposable {
 		EventManager.TriggerEvent(EVENT.STOP_AUDIO, "", STOP_AUDIO_ACTION.STOP_ALL);
 		Assert.Empty(held);
 		Assert.Equal(PLAYBACK_STATE.STOPPED, PlaybackState(outro));
+
+		EventManager.TriggerEvent(EVENT.PLAY_AUDIO, "event:/Ambience/OUTRO", false);
+		EventManager.TriggerEvent(EVENT.PLAY_AUDIO, "event:/Ambience/OUTRO", false);
+		Assert.Equal(PLAYBACK_STATE.PLAYING, PlaybackState(held["OUTRO"]));
 	}
 
 	[Fact]
@@ -229,7 +233,7 @@ public class GameTests : IDisposable {
 		Managers();
 		var sounds = new List<string>();
 		EventManager.AddListener<string, bool>(EVENT.PLAY_AUDIO, (path, isOneShot) => sounds.Add(path));
-		InteractableObject key = Nested("Key").AddComponent<InteractableObject>();
+		InteractableObject key = new GameObject("Key").AddComponent<InteractableObject>();
 		key.Type = INTERACTABLE_OBJECT_TYPE.KEY;
 		key.ObjectID = 4;
 		Door door = MakeDoor("Door");
@@ -298,6 +302,11 @@ public class GameTests : IDisposable {
 		listening.SetActive(true);
 		EventManager.TriggerEvent(EVENT.TOGGLE_PLAYER_FLASHLIGHT);
 		Assert.True(hidden.activeSelf);
+		eventTrigger.WillToggleLights = eventTrigger.CanToggleDoorLock = true;
+		eventTrigger.DoorsToBeToggled.Add(door);
+		eventTrigger.gameObject.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+		Assert.Equal(2, lightToggles);
+		Assert.False(door.IsLocked);
 	}
 
 	[Fact]
@@ -347,7 +356,7 @@ public class GameTests : IDisposable {
 		Assert.Equal("HUD", panels.Last());
 		Assert.Equal(GAME_STATE.IN_INTRO, gameManager.GameState);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.False(SceneManager.GetSceneByName("Intro").isLoaded);
+		Assert.True(SceneManager.GetSceneByName("Intro").isLoaded);
 
 		introOutro.SendMessage("SkipIntro");
 		Host.Step();
@@ -358,11 +367,10 @@ public class GameTests : IDisposable {
 		introOutro.SendMessage("StartOutroMusic");
 		Assert.True(AudioManager.Instance.audioInstances.ContainsKey("OUTRO"));
 
-		EventManager.TriggerEvent(EVENT.CHANGE_HOUSE_LAYOUT, new List<string> { "Outro" }, new List<string>());
 		introOutro.SendMessage("GoToMainMenu");
 		Assert.Equal("MainMenu", panels.Last());
 		Assert.Equal(GAME_STATE.IN_MENU, gameManager.GameState);
-		Assert.False(SceneManager.GetSceneByName("Outro").isLoaded);
+		Assert.True(SceneManager.GetSceneByName("Outro").isLoaded);
 	}
 
 	[Fact]
@@ -449,7 +457,7 @@ public class GameTests : IDisposable {
 		return child;
 	}
 
-	// What the player looks at sits two levels deep, as GameManager assumes.
+	// What the player looks at may sit two levels deep, under its model.
 	private static GameObject Nested(string name) {
 		GameObject target = Child(Child(new GameObject(name + " root"), name + " model"), name);
 		target.AddComponent<Collider>();
