@@ -128,8 +128,7 @@ public class AudioManager : Singleton<AudioManager> {
 			eventInstance.setVolume(value);
 		else if(name == "setTimelinePosition") {
 			// The float is truncated to whole milliseconds, e.g. 1500.9 becomes 1500.
-			int parameter = (int)value;
-			eventInstance.setTimelinePosition(parameter);
+			eventInstance.setTimelinePosition((int)value);
 		}
 		else
 			eventInstance.setParameterValue(name, value);

@@ -42,7 +42,6 @@ public static class DataHandler
 			return default;
 
 		string json = File.ReadAllText(dataloc);
-		T json_obj = new T();
 		return JsonUtility.FromJson<T>(json);
 	}
 

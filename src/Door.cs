@@ -64,7 +64,6 @@ public class Door : InteractableObject
 			}
 			
 			float difference = Quaternion.Angle(Quaternion.identity, hingeTransform.localRotation);
-			float difference2 = Quaternion.Angle(Quaternion.identity, afterRotation);
 			
 			if (direction == 1)
 			{
