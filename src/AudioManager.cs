@@ -2,8 +2,6 @@ using FMOD.Studio;
 using FMODUnity;
 using System.Collections.Generic;
 using UnityEngine;
-using RuntimeUtils = FMODUnity.RuntimeUtils;
-using RuntimeManager = FMODUnity.RuntimeManager;
 
 /// <summary>
 /// Keeps looping (non-one-shot) FMOD instances by event name so they can be stopped, muted or tuned

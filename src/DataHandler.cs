@@ -20,7 +20,7 @@ public static class DataHandler
 			DirectoryInfo dirInfo = new DirectoryInfo(datapath);
 			// The hidden and read-only flags are set only when the folder is first created here;
 			// an existing folder keeps its attributes.
-			dirInfo.Attributes = dirInfo.Attributes | System.IO.FileAttributes.ReadOnly | System.IO.FileAttributes.Hidden;
+			dirInfo.Attributes = dirInfo.Attributes | FileAttributes.ReadOnly | FileAttributes.Hidden;
 		}
 
 		// File.Create truncates any existing file, so a shorter save leaves no trailing text from
@@ -52,7 +52,7 @@ public static class DataHandler
 	public static List<string> GetFileNamesFromLocation(string dataloc, string dataSuffix)
 	{
 		List<string> files = new List<string>();
-		files.AddRange(Directory.GetFiles(string.Format("{0}", dataloc), dataSuffix));
+		files.AddRange(Directory.GetFiles(dataloc, dataSuffix));
 
 		for (int i = 0; i < files.Count; i++)
 		{

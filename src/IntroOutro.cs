@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 public class IntroOutro : MonoBehaviour
 {
-	private FMOD.Studio.EventInstance eventInstance;
+	private EventInstance eventInstance;
 	
 	public void SetNewGameActive()
 	{
@@ -22,7 +22,7 @@ public class IntroOutro : MonoBehaviour
 		{
 			if (rootObjects[i].name == "MenuCamera")
 			{
-				rootObjects[i].gameObject.SetActive(false);
+				rootObjects[i].SetActive(false);
 			}
 		}
 		
@@ -89,7 +89,7 @@ public class IntroOutro : MonoBehaviour
 		{
 			if (rootObjects[i].name == "Camera")
 			{
-				rootObjects[i].gameObject.SetActive(true);
+				rootObjects[i].SetActive(true);
 			}
 		}
 		
