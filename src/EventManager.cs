@@ -44,8 +44,7 @@ public class EventManager : Singleton<EventManager> {
 		Singleton<EventManager>.Instance.GeneralEventDictionary[eventType].Add(listener);
 	}
 
-		public static void AddListener<T1, T2, T3>(EVENT eventType, Action<T1, T2, T3> listener)
-	{
+	public static void AddListener<T1, T2, T3>(EVENT eventType, Action<T1, T2, T3> listener) {
 		if(!Singleton<EventManager>.Instance.GeneralEventDictionary.ContainsKey(eventType))
 			Singleton<EventManager>.Instance.GeneralEventDictionary.Add(eventType, new List<object>());
 
